@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ObdeNix.ALPR.Repository.Base;
+using ObdeNix.ALPR.Repository.Business;
+using ObdeNix.ALPR.Repository.Models;
+using ObdeNix.Common.Base;
+using ObdeNix.Common.Helpers;
+using SQLite;
+
+namespace ObdeNix.ALPR.Repository.Repositories
+{
+    /// <summary>
+    /// Paged search and upkeep for recognition history; several calls choose a yearly database from
+    /// a year or a date.
+    /// </summary>
+    public class ImageProcessingHistoryRepository
+    {
+        /// <summary>
+        /// Search image processing history
+        /// </summary>
+        /// <param name="searchParams"></param>
+        /// <param name="offset"></param>
+        /// <param name="limit"></param>
+        /// <returns></returns>
+        public PaginationData<ImageProcessingHistoryModel> Search(SearchImageProcessingHistoryParams searchParams = null, int offset = 0, int limit = 100)
+        {
+            int total = 0;
+            List<ImageProcessingHistoryModel> result = new List<ImageProcessingHistoryModel>();
+
+            // A range that crosses a year boundary is read from both yearly databases and merged
+            // in memory. Only the two end years are read, so a range from 2020 to 2022 skips 2021.
+            if (searchParams != null && searchParams.FromTime != null && searchParams.ToTime != null && searchParams.FromTime.Value.Year != searchParams.ToTime.Value.Year)
+            {
+                var fromResult = Search(searchParams, searchParams.FromTime.Value.Year);
+                var toResult = Search(searchParams, searchParams.ToTime.Value.Year);
+
+                // The count is taken before paging, so it covers both years in full. Each year's
+                // part stays newest first, but the merged list is not sorted again across the two
+                // years.
+                total = fromResult.Count + toResult.Count;
+                var allResults = new List<ImageProcessingHistoryModel>();
+                allResults.AddRange(fromResult);
+                allResults.AddRange(toResult);
+
+                // Paging here runs in memory after the full rows of both years are loaded.
+                result = allResults.Skip(offset).Take(limit).ToList();
+            }
+            else
+            {
+                using (ImageProcessingDatabase db = new ImageProcessingDatabase())
+                {
+                    var query = db.Table<ImageProcessingHistoryModel>();
+
+                    if (searchParams != null)
+                    {
+                        query = FilterData(query, searchParams);
+                    }
+
+                    query = query.OrderByDescending(x => x.UpdateTimeTicks);
+
+                    // The total is counted after filtering and before paging.
+                    total = query.Count();
+
+                    // A limit of zero or less returns every matching row.
+                    if (limit > 0)
+                    {
+                        if (offset < 0)
+                        {
+                            offset = 0;
+                        }
+                        // Take runs before Skip, so offset 100 with limit 100 takes the first 100
+                        // rows and then skips them all, which yields an empty page. This is not
+                        // the same order as the cross-year branch.
+                        query = query.Take(limit).Skip(offset);
+                    }
+
+                    result = query.ToList();
+                }
+            }
+
+            return new PaginationData<ImageProcessingHistoryModel>(result, total);
+        }
+
+        /// <summary>
+        /// Search data
+        /// </summary>
+        /// <param name="searchParams"></param>
+        /// <param name="year"></param>
+        /// <returns></returns>
+        private List<ImageProcessingHistoryModel> Search(SearchImageProcessingHistoryParams searchParams, int year)
+        {
+            // Any failure, such as a missing yearly database, gives an empty list for that year
+            // instead of an error.
+            try
+            {
+                using (ImageProcessingDatabase db = new ImageProcessingDatabase(year))
+                {
+                    var query = db.Table<ImageProcessingHistoryModel>();
+
+                    if (searchParams != null)
+                    {
+                        query = FilterData(query, searchParams);
+                    }
+
+                    query = query.OrderByDescending(x => x.UpdateTimeTicks);
+                    var result = query.ToList();
+
+                    return result;
+                }
+            }
+            catch
+            {
+                return new List<ImageProcessingHistoryModel>();
+            }
+        }
+
+        public int SearchIndexByFaceUrl(DateTime updatedTime)
+        {
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase(updatedTime.Year))
+            {
+                var query = db.Table<ImageProcessingHistoryModel>();
+
+                // Returns the number of rows newer than updatedTime in that year's database, which
+                // is the row's index in a list sorted newest first.
+                var count = query.Where(x => x.UpdatedTime > updatedTime).Count();
+                return count;
+            }
+        }
+
+        public ImageProcessingHistoryModel SearchByTrackId(string trackId)
+        {
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase())
+            {
+                var query = db.Table<ImageProcessingHistoryModel>();
+
+                var detail = query.FirstOrDefault(x => x.TrackId == trackId);
+                return detail;
+            }
+        }
+
+        public bool IsArrivedToDay(string customerCode, DateTime minDateTime)
+        {
+            // Only the database of minDateTime's year is searched.
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase(minDateTime))
+            {
+                var query = db.Table<ImageProcessingHistoryModel>();
+
+                var detail = query.FirstOrDefault(x => x.CustomerCode == customerCode && x.RecognitionTime > minDateTime);
+                return detail != null;
+            }
+        }
+        /// <summary>
+        /// Filter data
+        /// </summary>
+        /// <param name="query"></param>
+        /// <param name="searchParams"></param>
+        /// <returns></returns>
+        private TableQuery<ImageProcessingHistoryModel> FilterData(TableQuery<ImageProcessingHistoryModel> query, SearchImageProcessingHistoryParams searchParams)
+        {
+            if (searchParams.FromTime != null)
+            {
+                // These filters use the same captured searchParams instance as the query.
+                query = query.Where(x => x.RecognitionTime >= searchParams.FromTime);
+            }
+
+            if (searchParams.ToTime != null)
+            {
+                query = query.Where(x => x.RecognitionTime <= searchParams.ToTime);
+            }
+
+            if (!string.IsNullOrWhiteSpace(searchParams.CustomerCode))
+            {
+                query = query.Where(x => x.CustomerCode.Contains(searchParams.CustomerCode));
+            }
+
+            if (!string.IsNullOrWhiteSpace(searchParams.TrackId))
+            {
+                query = query.Where(x => x.TrackId == searchParams.TrackId);
+            }
+
+            if (searchParams.DetectedResult == DETECTED_RESULT_ENUM.GOOD)
+            {
+                // GOOD means a confidence of at least 0.75. Every other value except ALL matches
+                // only rows whose confidence is exactly 0.
+                query = query.Where(x => x.Confidence >= 0.75f);
+            }
+            else if (searchParams.DetectedResult != DETECTED_RESULT_ENUM.ALL)
+            {
+                query = query.Where(x => x.Confidence == 0);
+            }
+
+            if (searchParams.Cameras != null && searchParams.Cameras.Count > 0)
+            {
+                query = query.Where(x => searchParams.Cameras.Contains(x.CameraName));
+            }
+
+            if (!string.IsNullOrEmpty(searchParams.CustomerName))
+            {
+                // This changes the caller's searchParams. The cross-year path calls FilterData
+                // twice, so the second call normalises text that is already normalised.
+                searchParams.CustomerName = StringHelper.ToSearchText(searchParams.CustomerName, true);
+                // The name goes through the same search normalisation as the stored
+                // CustomerNameSearch column.
+                query = query.Where(x => x.CustomerNameSearch.Contains(searchParams.CustomerName));
+            }
+
+            if (searchParams.Areas != null && searchParams.Areas.Count > 0)
+            {
+                query = query.Where(x => searchParams.Areas.Contains(x.AreaName));
+            }
+
+            if (searchParams.Behaviors != null && searchParams.Behaviors.Count > 0)
+            {
+                query = query.Where(x => searchParams.Behaviors.Contains(x.BehaviorType));
+            }
+
+            if (searchParams.IgnoreFaceUrl != null && searchParams.IgnoreFaceUrl.Count > 0)
+            {
+                query = query.Where(x => !searchParams.IgnoreFaceUrl.Contains(x.FaceImg));
+            }
+
+            return query;
+
+        }
+        /// <summary>
+        /// Save image processing history
+        /// </summary>
+        /// <param name="imageProcessingHistoryModel"></param>
+        /// <returns></returns>
+        public bool Save(ImageProcessingHistoryModel imageProcessingHistoryModel)
+        {
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase())
+            {
+                // An Id of zero means the row is new and is inserted; any other Id is updated.
+                if (imageProcessingHistoryModel.Id == 0)
+                {
+                    var result = db.Insert(imageProcessingHistoryModel);
+                    if (result == -1)
+                    {
+                        return false;
+                    }
+
+                    imageProcessingHistoryModel.Id = result;
+                }
+                else
+                {
+                    var result = db.Update(imageProcessingHistoryModel);
+                    if (result == -1)
+                    {
+                        return false;
+                    }
+                }
+
+                return true;
+            }
+        }
+
+        public bool UpdateMany(List<ImageProcessingHistoryModel> items)
+        {
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase())
+            {
+                foreach (var item in items)
+                {
+                    // Update results are ignored, so this method always returns true.
+                    db.Update(item);
+                }
+                return true;
+            }
+        }
+
+        public bool UpdateRecordFileByTrackId(string trackId, string recordFile)
+        {
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase())
+            {
+                var items = db.Table<ImageProcessingHistoryModel>().Where(x => x.TrackId == trackId);
+
+                // A query object is never null, so this returns true even when no row has the
+                // track id.
+                if (items != null)
+                {
+                    foreach (var item in items)
+                    {
+                        item.RecordVideoPath = recordFile;
+                        db.Update(item);
+                    }
+                    return true;
+                }
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Delete image processing history
+        /// </summary>
+        /// <param name="id"></param>
+        /// <param name="date"></param>
+        /// <returns></returns>
+        public bool DeleteById(int id, DateTime date)
+        {
+            // The row is deleted from the database for the year of the given date, not from the
+            // default database.
+            using (ImageProcessingDatabase db = new ImageProcessingDatabase(date))
+            {
+                var result = db.Delete<ImageProcessingHistoryModel>(id);
+                return result != -1;
+            }
+        }
+    }
+}
