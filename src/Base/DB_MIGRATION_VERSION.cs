@@ -9,6 +9,7 @@ namespace ObdeNix.ALPR.Repository.Base
         VERSION_02_18_11_2020,
         VERSION_03_22_11_2020,
         VERSION_04_25_12_2020,
+        VERSION_06_09_03_2021,
         VERSION_07_19_08_2022
     }
 }
