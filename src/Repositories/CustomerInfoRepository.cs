@@ -63,9 +63,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
                     return false;
                 }
 
-                // The value Insert returned is copied into Id; any result other than -1 counts as
-                // success.
-                customerInfo.Id = result;
+                // Insert has already set the new Id; any result other than -1 counts as success.
                 return true;
             }
         }

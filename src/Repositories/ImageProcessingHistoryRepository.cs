@@ -240,8 +240,6 @@ namespace ObdeNix.ALPR.Repository.Repositories
                     {
                         return false;
                     }
-
-                    imageProcessingHistoryModel.Id = result;
                 }
                 else
                 {

@@ -248,8 +248,6 @@ namespace ObdeNix.ALPR.Repository.Repositories
                     var res = database.Insert(visitCust);
 
                     if (res == -1) return false;
-                    
-                    visitCust.Id = res;
                 }
                 else
                 {
