@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ObdeNix.ALPR.Repository.Base;
+using ObdeNix.ALPR.Repository.Business;
+using ObdeNix.ALPR.Repository.MigrationVersions;
 using ObdeNix.ALPR.Repository.Models;
 using ObdeNix.ALPR.Repository.Repositories;
 using ObdeNix.Common.Base;
@@ -28,6 +30,19 @@ namespace ObdeNix.ALPR.Repository.Tests
             };
             Assert.True(repository.Save(row));
             return row;
+        }
+
+        /// <summary>
+        /// A row kept in the database of an earlier year, as Save files it during that year.
+        /// </summary>
+        private void RowIn(int year, string trackId)
+        {
+            var time = new DateTime(year, 6, 1);
+            using (var db = new ImageProcessingDatabase(year))
+            {
+                new MigrationVersion_07_19_08_2022().Up(db);
+                db.Insert(new ImageProcessingHistoryModel { TrackId = trackId, RecognitionTime = time, UpdateTimeTicks = time.Ticks });
+            }
         }
 
         private string Found(SearchImageProcessingHistoryParams searchParams, int offset = 0, int limit = 100)
@@ -90,6 +105,13 @@ namespace ObdeNix.ALPR.Repository.Tests
             var page = repository.Search(acrossYears);
             Assert.Equal(new[] { "t1" }, page.Items.Select(x => x.TrackId));
             Assert.Equal(1, page.TotalItems);
+
+            RowIn(Morning.Year - 2, "old");
+            RowIn(Morning.Year - 1, "last");
+            var threeYears = new SearchImageProcessingHistoryParams { FromTime = new DateTime(Morning.Year - 2, 1, 1), ToTime = Morning };
+            Assert.Equal("t1,last,old", Found(threeYears));
+            Assert.Equal(3, repository.Search(threeYears).TotalItems);
+            Assert.Equal("last", Found(new SearchImageProcessingHistoryParams { FromTime = new DateTime(Morning.Year - 1, 1, 1), ToTime = new DateTime(Morning.Year - 1, 12, 31) }));
         }
 
         [Fact]

@@ -28,27 +28,28 @@ namespace ObdeNix.ALPR.Repository.Repositories
             int total = 0;
             List<ImageProcessingHistoryModel> result = new List<ImageProcessingHistoryModel>();
 
-            // A range that crosses a year boundary is read from both yearly databases and merged
-            // in memory. Only the two end years are read, so a range from 2020 to 2022 skips 2021.
+            // A range that crosses a year boundary is read from every yearly database from the
+            // first year through the last and merged in memory.
             if (searchParams != null && searchParams.FromTime != null && searchParams.ToTime != null && searchParams.FromTime.Value.Year != searchParams.ToTime.Value.Year)
             {
-                var fromResult = Search(searchParams, searchParams.FromTime.Value.Year);
-                var toResult = Search(searchParams, searchParams.ToTime.Value.Year);
-
-                // The count is taken before paging, so it covers both years in full. Each year's
-                // part stays newest first, but the merged list is not sorted again across the two
-                // years.
-                total = fromResult.Count + toResult.Count;
                 var allResults = new List<ImageProcessingHistoryModel>();
-                allResults.AddRange(fromResult);
-                allResults.AddRange(toResult);
+                for (var year = searchParams.FromTime.Value.Year; year <= searchParams.ToTime.Value.Year; year++)
+                {
+                    allResults.AddRange(Search(searchParams, year));
+                }
 
-                // Paging here runs in memory after the full rows of both years are loaded.
-                result = allResults.Skip(offset).Take(limit).ToList();
+                // The count is taken before paging, so it covers every year in full.
+                total = allResults.Count;
+
+                // The merged list is sorted newest first again, then paged in memory after the
+                // full rows of every year are loaded.
+                result = allResults.OrderByDescending(x => x.UpdateTimeTicks).Skip(offset).Take(limit).ToList();
             }
             else
             {
-                using (ImageProcessingDatabase db = new ImageProcessingDatabase())
+                // A range within one year reads that year's database; without an end time, this
+                // year's.
+                using (ImageProcessingDatabase db = new ImageProcessingDatabase(searchParams?.ToTime ?? DateTime.Now))
                 {
                     var query = db.Table<ImageProcessingHistoryModel>();
 
@@ -69,9 +70,8 @@ namespace ObdeNix.ALPR.Repository.Repositories
                         {
                             offset = 0;
                         }
-                        // Take runs before Skip, so offset 100 with limit 100 takes the first 100
-                        // rows and then skips them all, which yields an empty page. This is not
-                        // the same order as the cross-year branch.
+                        // sqlite-net turns Take and Skip into LIMIT and OFFSET whatever their
+                        // order, so this gives the same page as the cross-year branch.
                         query = query.Take(limit).Skip(offset);
                     }
 
@@ -198,7 +198,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
             if (!string.IsNullOrEmpty(searchParams.CustomerName))
             {
                 // This changes the caller's searchParams. The cross-year path calls FilterData
-                // twice, so the second call normalises text that is already normalised.
+                // once a year, so later calls normalise text that is already normalised.
                 searchParams.CustomerName = StringHelper.ToSearchText(searchParams.CustomerName, true);
                 // The name goes through the same search normalisation as the stored
                 // CustomerNameSearch column.
