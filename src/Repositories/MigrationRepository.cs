@@ -32,14 +32,14 @@ namespace ObdeNix.ALPR.Repository.Repositories
         {
             var baseFolder = AppDomain.CurrentDomain.BaseDirectory;
             // If the 2040 file exists, all the yearly copies are treated as done.
-            var destinationFilePath = Path.Combine(baseFolder, $"record-data-2040.db");
+            var destinationFilePath = Path.Combine(baseFolder, "record-data-2040.db");
 
             if (File.Exists(destinationFilePath))
             {
                 return;
             }
 
-            var sourceFilePath = Path.Combine(baseFolder, $"record-data-temp.db");
+            var sourceFilePath = Path.Combine(baseFolder, "record-data-temp.db");
 
             if (!File.Exists(sourceFilePath))
             {
@@ -232,14 +232,12 @@ namespace ObdeNix.ALPR.Repository.Repositories
         /// </summary>
         private bool IsVersionUpdated(DB_MIGRATION_VERSION version, ALPRDatabase db)
         {
-            var version1 = db.Find<Repository.Models.Migration>(x => x.VersionId == (int)version);
-            return version1 != null;
+            return db.Find<Migration>(x => x.VersionId == (int)version) != null;
         }
 
         private Migration GetMigrationInfo(DB_MIGRATION_VERSION version, ALPRDatabase db)
         {
-            var migration = db.Find<Migration>(x => x.VersionId == (int)version);
-            return migration;
+            return db.Find<Migration>(x => x.VersionId == (int)version);
         }
 
         private void AddVersionUpdated(DB_MIGRATION_VERSION version, ALPRDatabase db)
