@@ -45,10 +45,8 @@ namespace ObdeNix.ALPR.Repository.Repositories
             {
                 licensePlate = StringHelper.GetSearchLicensePlate(licensePlate);
 
-                var result = db.Table<CustomerInfoModel>().Where(x => x.LicensePlateSearch == licensePlate)
+                return db.Table<CustomerInfoModel>().Where(x => x.LicensePlateSearch == licensePlate)
                                 .FirstOrDefault();
-
-                return result;
             }
         }
 

@@ -29,8 +29,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
             {
                 // This is an overlap test, not a containment test: an event from 09:50 to 10:10
                 // matches a query from 10:00 to 11:00.
-                var result = db.Table<EventRecordModel>().Where(x => x.CameraId == camId && x.TimeStart <= timeEnd && x.TimeEnd >= timeStart).ToList();
-                return result;
+                return db.Table<EventRecordModel>().Where(x => x.CameraId == camId && x.TimeStart <= timeEnd && x.TimeEnd >= timeStart).ToList();
             }
         }
     }

@@ -104,9 +104,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
                     }
 
                     query = query.OrderByDescending(x => x.UpdateTimeTicks);
-                    var result = query.ToList();
-
-                    return result;
+                    return query.ToList();
                 }
             }
             catch
@@ -119,12 +117,9 @@ namespace ObdeNix.ALPR.Repository.Repositories
         {
             using (ImageProcessingDatabase db = new ImageProcessingDatabase(updatedTime.Year))
             {
-                var query = db.Table<ImageProcessingHistoryModel>();
-
                 // Returns the number of rows newer than updatedTime in that year's database, which
                 // is the row's index in a list sorted newest first.
-                var count = query.Where(x => x.UpdatedTime > updatedTime).Count();
-                return count;
+                return db.Table<ImageProcessingHistoryModel>().Where(x => x.UpdatedTime > updatedTime).Count();
             }
         }
 
@@ -132,10 +127,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
         {
             using (ImageProcessingDatabase db = new ImageProcessingDatabase())
             {
-                var query = db.Table<ImageProcessingHistoryModel>();
-
-                var detail = query.FirstOrDefault(x => x.TrackId == trackId);
-                return detail;
+                return db.Table<ImageProcessingHistoryModel>().FirstOrDefault(x => x.TrackId == trackId);
             }
         }
 
@@ -144,10 +136,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
             // Only the database of minDateTime's year is searched.
             using (ImageProcessingDatabase db = new ImageProcessingDatabase(minDateTime))
             {
-                var query = db.Table<ImageProcessingHistoryModel>();
-
-                var detail = query.FirstOrDefault(x => x.CustomerCode == customerCode && x.RecognitionTime > minDateTime);
-                return detail != null;
+                return db.Table<ImageProcessingHistoryModel>().FirstOrDefault(x => x.CustomerCode == customerCode && x.RecognitionTime > minDateTime) != null;
             }
         }
         /// <summary>

@@ -63,8 +63,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
             {
                 // Overlap test: a row matches if any part of it lies inside the range. Only the
                 // database of timeStart's year is searched.
-                var result = db.Table<TimeRecordModel>().Where(x => x.CameraId == camId && x.TimeStart <= timeEnd && x.TimeEnd >= timeStart).ToList();
-                return result;
+                return db.Table<TimeRecordModel>().Where(x => x.CameraId == camId && x.TimeStart <= timeEnd && x.TimeEnd >= timeStart).ToList();
             }
         }
 
@@ -72,8 +71,7 @@ namespace ObdeNix.ALPR.Repository.Repositories
         {
             using (RecordDatabase db = new RecordDatabase(timeStart))
             {
-                var result = db.Table<TimeRecordModel>().Where(x => x.TimeStart <= timeEnd && x.TimeEnd >= timeStart).ToList();
-                return result;
+                return db.Table<TimeRecordModel>().Where(x => x.TimeStart <= timeEnd && x.TimeEnd >= timeStart).ToList();
             }
         }
 
@@ -83,13 +81,11 @@ namespace ObdeNix.ALPR.Repository.Repositories
             {
                 // Returns each distinct calendar day that has recordings for the given cameras in
                 // that year.
-                var result = db.Table<TimeRecordModel>()
+                return db.Table<TimeRecordModel>()
                     .Where(x => cameraIds.Contains(x.CameraId))
                     .Select(x => x.TimeStart.Date)
                     .Distinct()
                     .ToList();
-
-                return result;
             }
         }
 

@@ -215,11 +215,9 @@ namespace ObdeNix.ALPR.Repository.Repositories
             {
                 licensePlate = StringHelper.GetSearchLicensePlate(licensePlate);
 
-                var result = database.Table<VisitCustomerModel>()
+                return database.Table<VisitCustomerModel>()
                     .FirstOrDefault(x => x.LicensePlateSearch == licensePlate &&
                     ((x.HasIn && x.InTime >= time) || (x.HasOut && x.OutTime >= time)));
-
-                return result;
             }
         }
 
@@ -227,12 +225,10 @@ namespace ObdeNix.ALPR.Repository.Repositories
         {
             using (var database = new ALPRDatabase())
             {
-                var result = database.Table<VisitCustomerModel>()
+                return database.Table<VisitCustomerModel>()
                     .Where(x => x.TransactionId == transactionId)
                     .OrderByDescending(x => x.Id)
                     .FirstOrDefault();
-
-                return result;
             }
         }
 
